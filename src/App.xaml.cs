@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace byond2exe
+{	
+	public partial class App : Application
+	{
+	}
+}
