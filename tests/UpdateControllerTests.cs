@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace byond2exe.Tests
+{
+    public class UpdateControllerTests
+    {
+        [Theory]
+        [InlineData("<a href='/a'>byondexe 512</a><a href='/b'>zip</a><a href='/c'>byondexe 513</a><a href='/d'>notes</a>", "byondexe 513")]
+        [InlineData("<a href='/a'>zip</a><a href='/b'>notes</a>", "")]
+        public void CheckForByondUpdate_GivesTextOfLastByondexeLink(string links, string expected)
+        {
+            using (var server = new PageServer("<html><body>" + links + "</body></html>"))
+            {
+                Assert.Equal(expected, UpdateController.CheckForByondUpdate(server.Url));
+            }
+        }
+    }
+}
