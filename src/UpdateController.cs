@@ -17,12 +17,12 @@ namespace byond2exe
             XmlDocument doc = new XmlDocument();
 
             // Load data
-            doc.Load(UpdateURL);
+            doc.Load(url);
             String contents;
 
             using (var client = new WebClient())
             {
-                contents = client.DownloadString(UpdateURL);
+                contents = client.DownloadString(url);
             }
             XmlDocument xmlDoc = new XmlDocument();
             // With no resolver, DTD and external references in the feed are never fetched.
