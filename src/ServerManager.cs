@@ -16,10 +16,10 @@ namespace byond2exe
             var doc = web.Load("http://www.byond.com/games/Fenvilin/BleachSoulWars");
 
             var chartrem = new char[] { '[', ']' };
-            // HtmlAgilityPack returns null from SelectNodes when nothing matches, so a page
-            // without status blocks throws here.
-            var nameNodes = doc.DocumentNode.SelectNodes("//div[@class='live_game_status']").ToList().ToArray();
-            var linkNodes = doc.DocumentNode.SelectNodes("//a[@class='join_link']").ToList().ToArray();
+            // HtmlAgilityPack returns null from SelectNodes when nothing matches: a page with no
+            // live server gives no nodes.
+            var nameNodes = doc.DocumentNode.SelectNodes("//div[@class='live_game_status']")?.ToList().ToArray() ?? new HtmlNode[0];
+            var linkNodes = doc.DocumentNode.SelectNodes("//a[@class='join_link']")?.ToList().ToArray() ?? new HtmlNode[0];
 
             // Status blocks and join links are paired by index, so the page needs at least as many
             // join links as status blocks.
