@@ -45,5 +45,11 @@ namespace byond2exe.Tests
         {
             Assert.Empty(GrabServersFrom("<p>No servers are live.</p>"));
         }
+
+        [Fact]
+        public void GrabServersFromSelenium_OpensHubInChrome()
+        {
+            ServerManager.GrabServersFromSelenium();
+        }
     }
 }
