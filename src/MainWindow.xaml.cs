@@ -24,5 +24,10 @@ namespace byond2exe
         {
             ServerManager.GrabServersFromSelenium();
         }
+
+        private void Window_Closed(object sender, System.EventArgs e)
+        {
+            ServerManager.QuitSelenium();
+        }
     }
 }

@@ -52,11 +52,21 @@ namespace byond2exe
             return serverCollection;
         }
 
+        // The browser last opened on the hub; the next call and QuitSelenium quit it.
+        private static OpenQA.Selenium.Chrome.ChromeDriver driver;
+
         public static void GrabServersFromSelenium()
         {
-            OpenQA.Selenium.Chrome.ChromeDriver driver = new OpenQA.Selenium.Chrome.ChromeDriver();
+            QuitSelenium();
+            driver = new OpenQA.Selenium.Chrome.ChromeDriver();
             driver.Navigate().GoToUrl("https://webhub.example");
 
+        }
+
+        public static void QuitSelenium()
+        {
+            driver?.Quit();
+            driver = null;
         }
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using Xunit;
@@ -47,9 +48,13 @@ namespace byond2exe.Tests
         }
 
         [Fact]
-        public void GrabServersFromSelenium_OpensHubInChrome()
+        public void GrabServersFromSelenium_OpensHubInChromeAndQuitsThePreviousOne()
         {
             ServerManager.GrabServersFromSelenium();
+            ServerManager.GrabServersFromSelenium();
+            Assert.Single(Process.GetProcessesByName("chromedriver"));
+            ServerManager.QuitSelenium();
+            Assert.Empty(Process.GetProcessesByName("chromedriver"));
         }
     }
 }
