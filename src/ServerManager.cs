@@ -15,20 +15,20 @@ namespace byond2exe
             var web = new HtmlWeb();
             var doc = web.Load("http://www.byond.com/games/Fenvilin/BleachSoulWars");
 
-            var chartrem = new char[] { '[', ']' };
+            var brackets = new char[] { '[', ']' };
             // HtmlAgilityPack returns null from SelectNodes when nothing matches: a page with no
             // live server gives no nodes.
-            var nameNodes = doc.DocumentNode.SelectNodes("//div[@class='live_game_status']")?.ToList().ToArray() ?? new HtmlNode[0];
-            var linkNodes = doc.DocumentNode.SelectNodes("//a[@class='join_link']")?.ToList().ToArray() ?? new HtmlNode[0];
+            var nameNodes = doc.DocumentNode.SelectNodes("//div[@class='live_game_status']")?.ToArray() ?? new HtmlNode[0];
+            var linkNodes = doc.DocumentNode.SelectNodes("//a[@class='join_link']")?.ToArray() ?? new HtmlNode[0];
 
             // Status blocks and join links are paired by index, so the page needs at least as many
             // join links as status blocks.
             for (int i = 0; i <= nameNodes.Length - 1; i++)
             {
-                string playerNames = nameNodes[i].InnerText;
+                string statusText = nameNodes[i].InnerText;
                 // Both markers become '©', leaving the count at index 1; " players" goes first so
                 // no stray "s" remains.
-                var playerNumbers = playerNames.Replace("Logged in: ", "©").Replace(" players", "©").Replace(" player", "©").Split('©');
+                var playerNumbers = statusText.Replace("Logged in: ", "©").Replace(" players", "©").Replace(" player", "©").Split('©');
                 // A blank count, or one holding a dot, is stored as "0".
                 if (playerNumbers[1] == "" || playerNumbers[1].Contains("."))
                 {
@@ -36,7 +36,7 @@ namespace byond2exe
                 }
 
                 // The name is the text between the first '[' and the next bracket.
-                var name = playerNames.Split(chartrem)[1];
+                var name = statusText.Split(brackets)[1];
 
                 ServerModel server = new ServerModel
                 {
