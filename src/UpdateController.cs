@@ -13,7 +13,6 @@ namespace byond2exe
         {
             UpdateModel updateModel = new UpdateModel();
 
-            XmlTextReader reader = new XmlTextReader(url);
             XmlDocument doc = new XmlDocument();
 
             // Load data
@@ -29,11 +28,11 @@ namespace byond2exe
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(contents);
             // Each Version needs Name and Link children; a missing one makes InnerText throw.
-            XmlNodeList xmlnode = xmlDoc.SelectNodes("Updates/Version");
+            XmlNodeList versionNodes = xmlDoc.SelectNodes("Updates/Version");
 
             // Each entry overwrites the previous one, so the last Version in document order is
             // reported.
-            foreach (XmlElement item in xmlnode)
+            foreach (XmlElement item in versionNodes)
             {
                  updateModel.LatestVersion = item.SelectSingleNode("Name").InnerText;
                  updateModel.UpdateURL = item.SelectSingleNode("Link").InnerText;
